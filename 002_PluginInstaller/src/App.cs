@@ -1,0 +1,95 @@
+using System;
+using System.Net;
+using System.Reflection;
+using System.IO;
+using System.Windows;
+using System.Diagnostics;
+
+
+namespace PluginInstaller
+{
+    public partial class App : Application
+    {
+        protected override void OnStartup(StartupEventArgs eaArgs)
+        {
+            LogWriter.Info($"***Starting App***");
+            string[] aArgs = eaArgs.Args;
+            if (aArgs.Length == 0)
+            {
+                LogWriter.Info($"No Commandline Argument received.");
+                exit();
+            }
+            else
+            {
+                string sDownloadURL = aArgs[0];
+                LogWriter.Info($"Received Commandline Argument: {sDownloadURL}");
+                string sDownloadPath = sDownloadURL;
+                if (string.IsNullOrWhiteSpace(sDownloadPath))
+                {
+                    LogWriter.Info($"Received Commandline Argument is empty.");
+                    exit();
+                }
+                DownloadFilefromUrl(sDownloadPath);
+            }
+        }
+
+        private void DownloadFilefromUrl(string downloadPath)
+        {
+            try
+            {
+                string sFileDownloadPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), Path.GetFileName(downloadPath));
+                LogWriter.Info($"File download started in to the path: {sFileDownloadPath}");
+                using (WebClient client = new WebClient())
+                {
+                    client.DownloadFile(downloadPath, sFileDownloadPath);
+                }
+                LogWriter.Info($"File download completed in to the path: {sFileDownloadPath}");
+                StartProcess(sFileDownloadPath);
+                try
+                {
+                    File.Delete(sFileDownloadPath);
+                    LogWriter.Info($"Deleted the downloaded file.");
+                }
+                catch (System.Exception eaEx)
+                {
+                    LogWriter.Error("Exception in file delete: " + eaEx.ToString());
+                }
+                exit();
+            }
+            catch (Exception ex)
+            {
+                LogWriter.Error("Exception on file download: " + ex.ToString());
+                exit();
+            }
+        }
+
+        private void StartProcess(string path)
+        {
+            LogWriter.Info($"Setup file launching started.");
+            ProcessStartInfo sPSI = new ProcessStartInfo();
+            sPSI.Arguments = "/S /D=" + Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            sPSI.CreateNoWindow = true;
+            sPSI.WindowStyle = ProcessWindowStyle.Hidden;
+            sPSI.FileName = path;
+            sPSI.RedirectStandardInput = true;
+            sPSI.RedirectStandardOutput = false;
+            sPSI.UseShellExecute = false;
+            try
+            {
+                Process proc = Process.Start(sPSI);
+                proc.WaitForExit();
+                LogWriter.Info($"Setup file completed successfully.");
+            }
+            catch (Exception ex)
+            {
+                LogWriter.Error("Exception in starting the setup file : " + ex.ToString());
+            }
+        }
+
+        private void exit()
+        {
+            LogWriter.Info($"***Exiting App***");
+            Environment.Exit(0);
+        }
+    }
+}
