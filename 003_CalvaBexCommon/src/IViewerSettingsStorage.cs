@@ -20,6 +20,11 @@ namespace CalvaBex.Common
         bool SetUserTypeInfoSetting(UserTypeInfo data);
         bool GetUserTypeInfoSetting(out UserTypeInfo data);
         string RecordingFilePath();
+        bool EnableRecording();
+        /// <summary>
+        /// Size limit of the recording folder in MB; 0 means no limit.
+        /// </summary>
+        int RecordingSizeLimit();
         int InactivityTimeout();
 
         bool SetRecordingFilePath(string filePath);

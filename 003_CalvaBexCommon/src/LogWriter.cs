@@ -144,5 +144,46 @@ namespace CalvaBex.Common
         {
             return appDataPath + @"\Logs";
         }
+
+        /// <summary>
+        /// Deletes the dated codec log folders (dd-MM-yyyy, as ProcessItem names them) under the
+        /// log folder. With keepToday, today's folder stays.
+        /// </summary>
+        public static void CleanupCodecLogs(bool keepToday)
+        {
+            try
+            {
+                DirectoryInfo logFolder = new DirectoryInfo(GetLogFolderPath());
+                if (!logFolder.Exists)
+                {
+                    return;
+                }
+
+                foreach (DirectoryInfo folder in logFolder.GetDirectories())
+                {
+                    DateTime folderDate;
+                    if (!DateTime.TryParseExact(folder.Name, "dd-MM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out folderDate))
+                    {
+                        continue;
+                    }
+                    if (keepToday && folderDate == DateTime.Today)
+                    {
+                        continue;
+                    }
+                    try
+                    {
+                        folder.Delete(true);
+                    }
+                    catch (Exception ex)
+                    {
+                        Error("Exception while deleting codec log folder " + folder.Name + ": " + ex.Message);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Error("Exception in codec log cleanup: " + ex.Message);
+            }
+        }
     }
 }

@@ -212,6 +212,22 @@ namespace CalvaBex.Common
 			}
 		}
 
+		public bool EnableRecording()
+		{
+			lock (dataAccessLock)
+			{
+				return settings.EnableRecording;
+			}
+		}
+
+		public int RecordingSizeLimit()
+		{
+			lock (dataAccessLock)
+			{
+				return settings.RecordingSizeLimit;
+			}
+		}
+
 		public int InactivityTimeout()
 		{
 			lock (dataAccessLock)

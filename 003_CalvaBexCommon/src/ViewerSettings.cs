@@ -19,6 +19,12 @@ namespace CalvaBex.Common
 		[JsonProperty("recordingFilePath")]
 		public string RecordingFilePath{ get; set; }
 
+		[JsonProperty("enableRecording")]
+		public bool EnableRecording { get; set; }
+
+		[JsonProperty("recordingSizeLimit")]
+		public int RecordingSizeLimit { get; set; }
+
 		[JsonProperty("sessionSettings")]
 		public List<SessionSetting> SessionSettings { get; set; }
 	}

@@ -91,6 +91,7 @@ namespace IxvaVan
             
             // Each call merges another dictionary; for duplicate keys the last one added wins.
             Application.Current.Resources.MergedDictionaries.Add(this.resourceDictionary);
+            ResourceLoadNotify?.Invoke();
         }
 
         public string GetLanguageSelected() {
