@@ -12,7 +12,7 @@ namespace Tests
     /// </summary>
     class CannedWeb : WebRequest, IWebRequestCreate
     {
-        public static readonly Dictionary<string, string> Pages = new Dictionary<string, string>();
+        private static readonly Dictionary<string, string> Pages = new Dictionary<string, string>();
         private Uri uri;
 
         static CannedWeb()
@@ -21,8 +21,19 @@ namespace Tests
             RegisterPrefix("http://www.google.com/", new CannedWeb());
         }
 
-        public static void Use()
+        /// <summary>
+        /// Sets the page served for url; null makes the url unreachable.
+        /// </summary>
+        public static void Answer(string url, string page)
         {
+            lock (Pages)
+            {
+                Pages.Remove(url);
+                if (page != null)
+                {
+                    Pages.Add(url, page);
+                }
+            }
         }
 
         public WebRequest Create(Uri uri)

@@ -13,23 +13,21 @@ namespace Tests
         [Fact]
         public void PublicIpIsCutFromTheCheckPage()
         {
-            CannedWeb.Use();
-            CannedWeb.Pages["http://checkip.dyndns.org/"] = "<html><head></head><body>Current IP Address: 203.0.113.7</body></html>";
+            CannedWeb.Answer("http://checkip.dyndns.org/", "<html><head></head><body>Current IP Address: 203.0.113.7</body></html>");
             Assert.Equal("203.0.113.7", SystemUtils.GetPublicIPAddress());
 
-            CannedWeb.Pages.Remove("http://checkip.dyndns.org/");
+            CannedWeb.Answer("http://checkip.dyndns.org/", null);
             Assert.Equal("", SystemUtils.GetPublicIPAddress());
         }
 
         [Fact]
         public void NetConnectionCheckRetriesUntilThePageOpens()
         {
-            CannedWeb.Use();
-            CannedWeb.Pages.Remove("http://www.google.com/");
+            CannedWeb.Answer("http://www.google.com/", null);
             Assert.False(SystemUtils.GetNetConnectionStatus(2, 1));
             Assert.False(SystemUtils.GetNetConnectionStatus(0, 1));
 
-            CannedWeb.Pages["http://www.google.com/"] = "<html></html>";
+            CannedWeb.Answer("http://www.google.com/", "<html></html>");
             Assert.True(SystemUtils.GetNetConnectionStatus(2, 1));
         }
 
