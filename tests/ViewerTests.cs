@@ -1,6 +1,7 @@
 using CalvaBex.Common;
 using IxvaVan.Common;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Xunit;
 
@@ -54,13 +55,7 @@ namespace Tests
 
         private static string[] FileNames(string folder)
         {
-            string[] names = Directory.GetFiles(folder);
-            for (int i = 0; i < names.Length; i++)
-            {
-                names[i] = Path.GetFileName(names[i]);
-            }
-            System.Array.Sort(names);
-            return names;
+            return Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(name => name).ToArray();
         }
 
         [Fact]
