@@ -4,21 +4,22 @@ using System.Management;
 namespace CalvaBex.Common
 {
     /// <summary>
-    /// Sets or clears safe boot on the current boot entry of the system BCD store through WMI
-    /// (Windows only, administrator rights). Each call throws when WMI reports a failure.
+    /// Sets safe boot with networking, so the host stays reachable, or clears it, on the current
+    /// boot entry of the system BCD store through WMI (Windows only, administrator rights).
+    /// Each call throws when WMI reports a failure.
     /// </summary>
     public class BcdStoreAccessor
     {
         private const string CurrentBootEntryPath = "root\\WMI:BcdObject.Id=\"{fa926493-6f1c-4193-a414-58f0b2456d1e}\",StoreFilePath=\"\"";
         private const uint BcdOSLoaderInteger_SafeBoot = 0x25000080;
-        private const ulong SafeBootMinimal = 0;
+        private const ulong SafeBootNetwork = 1;
 
         public void SetSafeboot()
         {
             Invoke("SetIntegerElement", parameters =>
             {
                 parameters["Type"] = BcdOSLoaderInteger_SafeBoot;
-                parameters["Integer"] = SafeBootMinimal;
+                parameters["Integer"] = SafeBootNetwork;
             });
         }
 
