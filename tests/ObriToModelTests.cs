@@ -34,7 +34,7 @@ namespace Tests
         [Fact]
         public void SsoRequestsWriteTheirFormBodies()
         {
-            Assert.Equal("username=u&device_name=PC&os=0&id=1", OwnFields(new SsoLoginInput { UserName = "u", DeviceName = "PC", ID = "1", SsoToken = "hidden" }));
+            Assert.Equal("ssoToken=t&username=u&device_name=PC&os=0&id=1", OwnFields(new SsoLoginInput { UserName = "u", DeviceName = "PC", ID = "1", SsoToken = "t" }));
             Assert.Equal("email=a%40b.c&device_name=&os=0&id=", OwnFields(new SsoTokenInput { Email = "a@b.c" }));
             Assert.Equal("username=u&app_password=ap&device_name=&os=0&id=&verify_2fa=1&host_description=&version=&2falogintype=&passcode=9",
                 OwnFields(new SsoVerify2FAPasscodeInput { UserName = "u", AppPassword = "ap", Passcode = "9" }));

@@ -46,9 +46,9 @@ namespace ObriTo.Model
         //Override Tostring
         public override string ToString()
         {
-            // SsoToken is never written here, so the form holds only username, device name, os, id
-            // and the version fields.
             var result = new StringBuilder();
+            result.AppendFormat("ssoToken={0}", GetUrlEncodedString(SsoToken));
+            result.Append("&");
             result.AppendFormat("username={0}", GetUrlEncodedString(UserName));
             result.Append("&");
             result.AppendFormat("device_name={0}", GetUrlEncodedString(DeviceName));
@@ -59,7 +59,7 @@ namespace ObriTo.Model
             result.AppendFormat("id={0}", GetUrlEncodedString(ID));
             //Append extra params
             AppendExtraParams(result);
-            // Null strings become empty values, for example "username=u&device_name=&os=...&id=".
+            // Null strings become empty values, for example "ssoToken=&username=u&device_name=&os=...&id=".
             return result.ToString();
         }
 
