@@ -44,7 +44,7 @@ namespace PluginInstaller
                     client.DownloadFile(downloadPath, sFileDownloadPath);
                 }
                 LogWriter.Info($"File download completed in to the path: {sFileDownloadPath}");
-                StartProcess(sFileDownloadPath);
+                bool bInstalled = SignatureCheck.IsSignedBySamePublisher(sFileDownloadPath) && StartProcess(sFileDownloadPath);
                 try
                 {
                     File.Delete(sFileDownloadPath);
@@ -54,16 +54,16 @@ namespace PluginInstaller
                 {
                     LogWriter.Error("Exception in file delete: " + eaEx.ToString());
                 }
-                exit();
+                exit(bInstalled ? 0 : 1);
             }
             catch (Exception ex)
             {
                 LogWriter.Error("Exception on file download: " + ex.ToString());
-                exit();
+                exit(1);
             }
         }
 
-        private void StartProcess(string path)
+        private bool StartProcess(string path)
         {
             LogWriter.Info($"Setup file launching started.");
             ProcessStartInfo sPSI = new ProcessStartInfo();
@@ -79,17 +79,19 @@ namespace PluginInstaller
                 Process proc = Process.Start(sPSI);
                 proc.WaitForExit();
                 LogWriter.Info($"Setup file completed successfully.");
+                return true;
             }
             catch (Exception ex)
             {
                 LogWriter.Error("Exception in starting the setup file : " + ex.ToString());
             }
+            return false;
         }
 
-        private void exit()
+        private void exit(int exitCode = 0)
         {
             LogWriter.Info($"***Exiting App***");
-            Environment.Exit(0);
+            Environment.Exit(exitCode);
         }
     }
 }
