@@ -179,14 +179,20 @@ namespace CalvaBex.Common
             if (exit)
                 return true;
 
-            // The thread is not joined. It leaves on its next wait timeout, or on the exception
-            // its wait raises once the handle below is closed.
+            // The thread leaves on its next wait timeout, or on the exception its wait raises once
+            // the handle below is closed. It is joined, unless Stop runs on it, so a Start that
+            // follows cannot leave it running beside a new one.
             exit = true;
 
             if (ewhRegistrationStatusUpdate != null)
             {
                 ewhRegistrationStatusUpdate.Close();
                 ewhRegistrationStatusUpdate = null;
+            }
+
+            if (statusCheckThread != null && statusCheckThread != Thread.CurrentThread)
+            {
+                statusCheckThread.Join();
             }
 
             return true;

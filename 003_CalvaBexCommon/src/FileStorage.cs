@@ -51,9 +51,8 @@ namespace CalvaBex.Common
                 using (StreamReader sr = new StreamReader(fs))
                 {
                     JsonSerializer serializer = new JsonSerializer();
-                    // An empty file deserializes to null, which replaces the defaults and makes
-                    // later member access throw.
-                    settings = (Settings)serializer.Deserialize(sr, typeof(Settings));
+                    // An empty file deserializes to null and keeps the defaults.
+                    settings = (Settings)serializer.Deserialize(sr, typeof(Settings)) ?? new Settings();
                 }
             }
             catch (Exception ex)
@@ -94,7 +93,7 @@ namespace CalvaBex.Common
                 using (StreamReader r = File.OpenText(proxySettingsPath))
                 {
                     JsonSerializer serializer = new JsonSerializer();
-                    proxySettings = (ProxySettings)serializer.Deserialize(r, typeof(ProxySettings));
+                    proxySettings = (ProxySettings)serializer.Deserialize(r, typeof(ProxySettings)) ?? new ProxySettings();
                 }
             }
             catch (Exception ex)
@@ -113,7 +112,7 @@ namespace CalvaBex.Common
                 using (StreamReader r = File.OpenText(connectionSettingsPath))
                 {
                     JsonSerializer serializer = new JsonSerializer();
-                    connectionSettings = (ConnectionSettings)serializer.Deserialize(r, typeof(ConnectionSettings));
+                    connectionSettings = (ConnectionSettings)serializer.Deserialize(r, typeof(ConnectionSettings)) ?? new ConnectionSettings();
                 }
             }
             catch (Exception ex)
@@ -321,7 +320,6 @@ namespace CalvaBex.Common
             // Throws if connectionInfo is null, before anything is changed.
             ConnectionSetting connectionSetting = connectionInfo.GetConnectionSetting(machineId);
 
-            // Unlike the getter, this does not guard against connectionSettings itself being null.
             if (connectionSettings.ConnectionSetting == null)
             {
                 connectionSettings.ConnectionSetting = new List<ConnectionSetting>();

@@ -210,7 +210,8 @@ namespace CalvaBex.Common
 
     /// <summary>
     /// Starts and tracks codec engine processes. activeProcessList holds processes until their exit
-    /// is handled; allProcessList keeps them afterwards for GetLastExitedHosts.
+    /// is handled; allProcessList keeps them afterwards for GetLastExitedHosts. Exited handlers run
+    /// on thread-pool threads, so both lists are used under the lock on activeProcessList.
     /// </summary>
     public class JalveraAppConnect
     {
@@ -259,8 +260,6 @@ namespace CalvaBex.Common
                     if (process != null)
                     {
                         LogWriter.Info("Process registered for exit event");       
-                        // Exited is only raised when EnableRaisingEvents is true.
-                        process.EnableRaisingEvents = true;
 
                         ProcessItem processItem = new ProcessItem();
                         processItem.Instance = process;
@@ -270,11 +269,17 @@ namespace CalvaBex.Common
                         processItem.IsHost = true;
                         processItem.SessionStarted = sessionId;
 
-                        this.activeProcessList.Add(processItem);
-                        this.allProcessList.Add(processItem);
+                        lock (this.activeProcessList)
+                        {
+                            this.activeProcessList.Add(processItem);
+                            this.allProcessList.Add(processItem);
 
-                        // Subscribing after the item is in the lists lets Process_Exited find it.
-                        process.Exited += Process_Exited;
+                            // Subscribing after the item is in the lists lets Process_Exited find it,
+                            // and before EnableRaisingEvents lets an early exit still reach it.
+                            process.Exited += Process_Exited;
+                            // Exited is only raised when EnableRaisingEvents is true.
+                            process.EnableRaisingEvents = true;
+                        }
                     }
                 }
             }
@@ -305,7 +310,6 @@ namespace CalvaBex.Common
                 if (process != null)
                 {
                     processId = process.Id;
-                    process.EnableRaisingEvents = true;
                     
                     LogWriter.Info("Jalvera App started successfully!!");
                     ProcessItem processItem = new ProcessItem();
@@ -315,10 +319,14 @@ namespace CalvaBex.Common
                     processItem.StartTime = DateTime.Now;
                     processItem.IsHost = false;
 
-                    this.activeProcessList.Add(processItem);
-                    this.allProcessList.Add(processItem);
+                    lock (this.activeProcessList)
+                    {
+                        this.activeProcessList.Add(processItem);
+                        this.allProcessList.Add(processItem);
 
-                    process.Exited += Process_Exited;
+                        process.Exited += Process_Exited;
+                        process.EnableRaisingEvents = true;
+                    }
                 }
             }
             catch (Exception e)
@@ -385,7 +393,11 @@ namespace CalvaBex.Common
             {
                 Process process = sender as Process;
                 LogWriter.Info("JalveraApp process exited: Id : " + process.Id.ToString() + ", Exit Code : " + process.ExitCode.ToString());
-                ProcessItem processItem = this.activeProcessList.Find(x => x.Id == process.Id);
+                ProcessItem processItem;
+                lock (this.activeProcessList)
+                {
+                    processItem = this.activeProcessList.Find(x => x.Id == process.Id);
+                }
                 if (processItem != null)
                 {
                     try
@@ -414,9 +426,12 @@ namespace CalvaBex.Common
                             OnProcessExit(processItem);
                         }
 
-                        // Removal comes after the handlers, so they still see this item in the
-                        // active list.
-                        this.activeProcessList.Remove(processItem);
+                        // Removal comes after the handlers, which run outside the lock, so they
+                        // still see this item in the active list.
+                        lock (this.activeProcessList)
+                        {
+                            this.activeProcessList.Remove(processItem);
+                        }
                     }
                     catch (Exception ex)
                     {
@@ -434,11 +449,14 @@ namespace CalvaBex.Common
         {
             try
             {
-                foreach (ProcessItem p in this.activeProcessList)
+                lock (this.activeProcessList)
                 {
-                    if (p != null && p.StartParam.ReferenceID == referenceId)
+                    foreach (ProcessItem p in this.activeProcessList)
                     {
-                        return true;
+                        if (p != null && p.StartParam.ReferenceID == referenceId)
+                        {
+                            return true;
+                        }
                     }
                 }
             }
@@ -473,12 +491,15 @@ namespace CalvaBex.Common
             LogWriter.Info("Close App - " + referenceId);
             try
             {
-                // Items are not removed here; every match is terminated.
-                foreach (ProcessItem p in this.activeProcessList)
+                lock (this.activeProcessList)
                 {
-                    if (p != null && p.StartParam.ReferenceID == referenceId)
+                    // Items are not removed here; every match is terminated.
+                    foreach (ProcessItem p in this.activeProcessList)
                     {
-                        TerminateProcess (p.Instance);                        
+                        if (p != null && p.StartParam.ReferenceID == referenceId)
+                        {
+                            TerminateProcess (p.Instance);                        
+                        }
                     }
                 }
             }
@@ -493,9 +514,13 @@ namespace CalvaBex.Common
             LogWriter.Debug("Closing All JalveraApp instances - start");
             // The list is copied, then cleared before terminating, so Process_Exited finds no
             // items for these processes and raises no OnProcessExit.
-            List<ProcessItem> taskList = new List<ProcessItem>(this.activeProcessList);
+            List<ProcessItem> taskList;
+            lock (this.activeProcessList)
+            {
+                taskList = new List<ProcessItem>(this.activeProcessList);
 
-            this.activeProcessList.Clear();
+                this.activeProcessList.Clear();
+            }
             
             foreach (ProcessItem p in taskList)
             {
@@ -531,25 +556,28 @@ namespace CalvaBex.Common
             // cannot change while ForEach enumerates it.
             List<ProcessItem> processToRemove = new List<ProcessItem>();
             LogWriter.Debug("CloseJalveraAppsIfNotActiveSession:" + activeSesion.ToString());
-            this.allProcessList.ForEach((processItem) =>
+            lock (this.activeProcessList)
             {
-                try
+                this.allProcessList.ForEach((processItem) =>
                 {
-                    if (!processItem.Instance.HasExited)
+                    try
                     {
-                        LogWriter.Debug("--process item, IsHost-" + processItem.IsHost.ToString());
-                        LogWriter.Debug("--process item, SessionId-" + processItem.Instance.SessionId.ToString());
-                        if (processItem.IsHost && processItem.Instance.SessionId != activeSesion && !processItem.Instance.HasExited)
+                        if (!processItem.Instance.HasExited)
                         {
-                            processToRemove.Add(processItem);
+                            LogWriter.Debug("--process item, IsHost-" + processItem.IsHost.ToString());
+                            LogWriter.Debug("--process item, SessionId-" + processItem.Instance.SessionId.ToString());
+                            if (processItem.IsHost && processItem.Instance.SessionId != activeSesion && !processItem.Instance.HasExited)
+                            {
+                                processToRemove.Add(processItem);
+                            }
                         }
                     }
-                }
-                catch (Exception e)
-                {
-                    LogWriter.Error("error adding terminating process-" + e.Message);
-                }
-            });
+                    catch (Exception e)
+                    {
+                        LogWriter.Error("error adding terminating process-" + e.Message);
+                    }
+                });
+            }
 
             // terminate process
             processToRemove.ForEach((processItem) =>
@@ -558,8 +586,11 @@ namespace CalvaBex.Common
                 {
                     // Removed from both lists before termination, so the exit handler ignores it
                     // and it never appears in GetLastExitedHosts.
-                    this.allProcessList.Remove(processItem);
-                    this.activeProcessList.Remove(processItem);
+                    lock (this.activeProcessList)
+                    {
+                        this.allProcessList.Remove(processItem);
+                        this.activeProcessList.Remove(processItem);
+                    }
                     LogWriter.Debug("Terminating process:" + processItem.Instance.Id.ToString() + "," + processItem.Instance.SessionId.ToString());
                     this.TerminateProcess(processItem.Instance);
                     LogWriter.Debug("starting again");
@@ -584,19 +615,22 @@ namespace CalvaBex.Common
             List<ProcessItem> result = new List<ProcessItem>();
             try
             {
-                this.allProcessList.ForEach((processItem) =>
+                lock (this.activeProcessList)
                 {
-                    if (processItem.IsHost)
+                    this.allProcessList.ForEach((processItem) =>
                     {
-                        if (processItem.ExitCode != null)
+                        if (processItem.IsHost)
                         {
-                            if ((DateTime.Now - processItem.EndTime).TotalMilliseconds < timePeriodFromNow)
+                            if (processItem.ExitCode != null)
                             {
-                                result.Add(processItem);
+                                if ((DateTime.Now - processItem.EndTime).TotalMilliseconds < timePeriodFromNow)
+                                {
+                                    result.Add(processItem);
+                                }
                             }
                         }
-                    }
-                });
+                    });
+                }
             }
             catch (Exception e)
             {
@@ -610,10 +644,13 @@ namespace CalvaBex.Common
             try
             {
                 // Only the first item with this reference id is removed.
-                ProcessItem item = this.activeProcessList.Find(p => p.StartParam.ReferenceID == referenceId);
-                if (item != null)
+                lock (this.activeProcessList)
                 {
-                    this.activeProcessList.Remove(item);
+                    ProcessItem item = this.activeProcessList.Find(p => p.StartParam.ReferenceID == referenceId);
+                    if (item != null)
+                    {
+                        this.activeProcessList.Remove(item);
+                    }
                 }
             }
             catch (Exception e)
@@ -626,7 +663,10 @@ namespace CalvaBex.Common
         {
             // True while any item remains in the active list, whether or not its process has
             // already exited.
-            return this.activeProcessList.Any();
+            lock (this.activeProcessList)
+            {
+                return this.activeProcessList.Any();
+            }
         }
     }
 }

@@ -8,8 +8,8 @@ namespace CalvaBex.Common
 {
     /// <summary>
     /// Tracks helper processes started or adopted by this host, keyed by a caller reference ID, and
-    /// raises OnProcessExit when one ends. The list is not locked, while Exited handlers run on
-    /// thread-pool threads.
+    /// raises OnProcessExit when one ends. Exited handlers run on thread-pool threads, so every
+    /// use of the list locks it.
     /// </summary>
     public class JalveraAppToolsConnectBase
     {
@@ -19,7 +19,8 @@ namespace CalvaBex.Common
 
         /// <summary>
         /// Starts the process itself, so the Exited handler is attached before Start and an exit
-        /// right after launch is still reported.
+        /// right after launch is still reported: the handler waits on the list lock until the
+        /// entry is added.
         /// </summary>
         public void AddtoActiveProcessList(string referenceID, ProcessStartInfo procStartInfo)
         {
@@ -29,15 +30,18 @@ namespace CalvaBex.Common
             // forever.
             proc.EnableRaisingEvents = true;
             proc.Exited += new EventHandler(Process_Exited);
-            proc.Start();
-            ProcessItem procItem = new ProcessItem();
-            procItem.Instance = proc;
-            procItem.Id = proc.Id;
-            procItem.StartParam = new JalveraAppStartParam()
+            lock (activeProcessList)
             {
-                ReferenceID = referenceID
-            };
-            activeProcessList.Add(procItem);
+                proc.Start();
+                ProcessItem procItem = new ProcessItem();
+                procItem.Instance = proc;
+                procItem.Id = proc.Id;
+                procItem.StartParam = new JalveraAppStartParam()
+                {
+                    ReferenceID = referenceID
+                };
+                activeProcessList.Add(procItem);
+            }
         }
 
         /// <summary>
@@ -47,16 +51,19 @@ namespace CalvaBex.Common
         public void AddtoActiveProcessList(string referenceID, int processId)
         {
             Process proc = Process.GetProcessById(processId);
-            proc.EnableRaisingEvents = true;
-            proc.Exited += new EventHandler(Process_Exited);
-            ProcessItem procItem = new ProcessItem();
-            procItem.Instance = proc;
-            procItem.Id = proc.Id;
-            procItem.StartParam = new JalveraAppStartParam()
+            lock (activeProcessList)
             {
-                ReferenceID = referenceID
-            };
-            activeProcessList.Add(procItem);
+                proc.EnableRaisingEvents = true;
+                proc.Exited += new EventHandler(Process_Exited);
+                ProcessItem procItem = new ProcessItem();
+                procItem.Instance = proc;
+                procItem.Id = proc.Id;
+                procItem.StartParam = new JalveraAppStartParam()
+                {
+                    ReferenceID = referenceID
+                };
+                activeProcessList.Add(procItem);
+            }
         }
 
         /// <summary>
@@ -69,45 +76,57 @@ namespace CalvaBex.Common
             Process proc = (sender as Process);
             LogWriter.Debug("JalveraChatApp process exited: Id : " + proc.Id + ", Exit Code : " + proc.ExitCode);
             int index = -1;
-            for (int cnt = 0; cnt < activeProcessList.Count; cnt++)
+            ProcessItem procItem = null;
+            lock (activeProcessList)
             {
-                try
+                for (int cnt = 0; cnt < activeProcessList.Count; cnt++)
                 {
-                    if (activeProcessList[cnt].Id == proc.Id)
+                    try
                     {
-                        index = cnt;
-                        try
+                        if (activeProcessList[cnt].Id == proc.Id)
                         {
-                            LogWriter.Debug("Jalvera Chat App - " + proc.Id + " exited with code:" +
-                                proc.ExitCode);
+                            index = cnt;
+                            try
+                            {
+                                LogWriter.Debug("Jalvera Chat App - " + proc.Id + " exited with code:" +
+                                    proc.ExitCode);
+                            }
+                            catch (Exception e1) 
+                            {
+                                LogWriter.Error("JalveraChatApp exception while process: " + e1.Message);
+                            }
+                            break;
                         }
-                        catch (Exception e1) 
-                        {
-                            LogWriter.Error("JalveraChatApp exception while process: " + e1.Message);
-                        }
-                        break;
+                    }
+                    catch (Exception exp)
+                    {
+                        LogWriter.Error("Exception while Exiting Chat app:" + exp.Message);
                     }
                 }
-                catch (Exception exp)
+                if (index >= 0)
                 {
-                    LogWriter.Error("Exception while Exiting Chat app:" + exp.Message);
+                    procItem = activeProcessList[index];
                 }
             }
-            if (index >= 0)
+            if (procItem != null)
             {
-                activeProcessList[index].ExitCode = proc.ExitCode;
-                activeProcessList[index].EndTime = DateTime.Now;
+                procItem.ExitCode = proc.ExitCode;
+                procItem.EndTime = DateTime.Now;
                 // Exit code 7 is the only code counted as a normal exit.
-                activeProcessList[index].IsNormalExit = activeProcessList[index].ExitCode == 7;
-                LogWriter.Debug("JalveraChatApp is Normal Exit:" + activeProcessList[index].IsNormalExit);
-                // Subscribers are called before the entry is removed, so IsAppRunning and
-                // IsActiveSession still see it during the callback.
+                procItem.IsNormalExit = procItem.ExitCode == 7;
+                LogWriter.Debug("JalveraChatApp is Normal Exit:" + procItem.IsNormalExit);
+                // Subscribers are called outside the lock and before the entry is removed, so
+                // IsAppRunning and IsActiveSession still see it during the callback.
                 if (OnProcessExit != null)
                 {
-                    OnProcessExit(activeProcessList[index]);
+                    OnProcessExit(procItem);
                 }
-                activeProcessList.RemoveAt(index);
-                LogWriter.Debug("JalveraChatFTUApp process removed from list. Current list count is :" + activeProcessList.Count);
+                lock (activeProcessList)
+                {
+                    activeProcessList.Remove(procItem);
+                    LogWriter.Debug("JalveraChatFTUApp process removed from list. Current list count is :" + activeProcessList.Count);
+                }
+                proc.Close();
             }
         }
 
@@ -123,8 +142,12 @@ namespace CalvaBex.Common
         public bool CloseAllApps()
         {
             LogWriter.Debug("Closing All JalveraApp instances - start");
-            List<ProcessItem> processList = new List<ProcessItem>(activeProcessList);
-            activeProcessList.Clear();
+            List<ProcessItem> processList;
+            lock (activeProcessList)
+            {
+                processList = new List<ProcessItem>(activeProcessList);
+                activeProcessList.Clear();
+            }
             foreach (ProcessItem item in processList)
             {
                 try
@@ -177,7 +200,10 @@ namespace CalvaBex.Common
         public bool IsAppRunning(string machineId)
         {
             LogWriter.Debug("FTU Proces exists checking with machineId : " + machineId);
-            return activeProcessList.Exists(x => x.StartParam.ReferenceID == machineId);
+            lock (activeProcessList)
+            {
+                return activeProcessList.Exists(x => x.StartParam.ReferenceID == machineId);
+            }
         }
         
         /// <summary>
@@ -211,7 +237,10 @@ namespace CalvaBex.Common
 
         public bool IsActiveSession()
         {
-            return activeProcessList.Any();
+            lock (activeProcessList)
+            {
+                return activeProcessList.Any();
+            }
         }
     }
 

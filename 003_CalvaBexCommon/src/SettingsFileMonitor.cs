@@ -122,16 +122,18 @@ namespace CalvaBex.Common
         }
 
         /// <summary>
-        /// Detaches the handler but does not turn off or dispose the watcher, and the timer is not
-        /// stopped.
+        /// Detaches the handler, disposes the watcher and stops a pending read; Start reads the
+        /// validity again.
         /// </summary>
         public void Stop()
         {
             if (watcher != null)
             {
                 watcher.Changed -= OnChanged;
+                watcher.Dispose();
                 watcher = null;
             }
+            scheduleTimer.Stop();
         }
     }
 }

@@ -43,14 +43,17 @@ namespace CalvaBex.Common
             string sMacAddress = "";
             try
             {
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select MACAddress,PNPDeviceID FROM Win32_NetworkAdapter WHERE MACAddress IS NOT NULL AND PNPDeviceID IS NOT NULL");
-                foreach (ManagementObject queryObj in searcher.Get())
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select MACAddress,PNPDeviceID FROM Win32_NetworkAdapter WHERE MACAddress IS NOT NULL AND PNPDeviceID IS NOT NULL"))
+                using (ManagementObjectCollection results = searcher.Get())
                 {
-                    if (queryObj["PNPDeviceID"].ToString().Contains("PCI\\"))
+                    foreach (ManagementObject queryObj in results)
                     {
-                        sMacAddress = queryObj["MACAddress"].ToString();
-                        sMacAddress = sMacAddress.Replace(":", string.Empty);
-                        break;
+                        if (queryObj["PNPDeviceID"].ToString().Contains("PCI\\"))
+                        {
+                            sMacAddress = queryObj["MACAddress"].ToString();
+                            sMacAddress = sMacAddress.Replace(":", string.Empty);
+                            break;
+                        }
                     }
                 }
             }
@@ -100,7 +103,8 @@ namespace CalvaBex.Common
         }
         /// <summary>
         /// Cuts the text between "Address: " (9 characters long) and "&lt;/body&gt;" from the page.
-        /// Any failure, including a missing marker, gives an empty or partial result.
+        /// A missing "Address: " marker gives a partial result; any other failure, including a
+        /// missing "&lt;/body&gt;", gives an empty string.
         /// </summary>
         public static string GetPublicIPAddress()
         {
@@ -123,6 +127,7 @@ namespace CalvaBex.Common
             }
             catch
             {
+                externalIP = string.Empty;
             }
 
             return externalIP;
@@ -199,17 +204,24 @@ namespace CalvaBex.Common
         [DllImport("advapi32.dll", EntryPoint = "LogonUser", CharSet = CharSet.Unicode, SetLastError = true)]
         internal static extern bool LogonUser(String username, string domain, String password, int logonType, int logonProvider,ref IntPtr token);
 
+        [DllImport("kernel32.dll", SetLastError = true)]
+        internal static extern bool CloseHandle(IntPtr handle);
+
         const int LOGON32_LOGON_NETWORK = 3;
         const int LOGON32_PROVIDER_DEFAULT = 0;
 
         /// <summary>
         /// Network logon checks the credentials only, with an empty domain. The returned token
-        /// handle is never closed.
+        /// handle is closed at once.
         /// </summary>
         public static bool AuthenticateWindowsCredentials(string userName,string password)
         {
             IntPtr tokenHandle = IntPtr.Zero;
             bool returnValue = LogonUser(userName,String.Empty,password, LOGON32_LOGON_NETWORK, LOGON32_PROVIDER_DEFAULT, ref tokenHandle);
+            if (returnValue)
+            {
+                CloseHandle(tokenHandle);
+            }
 
             return returnValue;            
         }
@@ -219,12 +231,14 @@ namespace CalvaBex.Common
         /// </summary>
         private static string readInstallPath()
         {
-            RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\CalvaBexCodec");
-            if (rk != null)
+            using (RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\CalvaBexCodec"))
             {
-                object path = rk.GetValue("");
-                if (path != null)
-                    return Path.GetDirectoryName(path.ToString());
+                if (rk != null)
+                {
+                    object path = rk.GetValue("");
+                    if (path != null)
+                        return Path.GetDirectoryName(path.ToString());
+                }
             }
             return string.Empty;
         }

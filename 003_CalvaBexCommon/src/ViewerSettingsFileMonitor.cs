@@ -129,8 +129,10 @@ namespace CalvaBex.Common
 			if (watcher != null)
 			{
 				watcher.Changed -= OnChanged;
+				watcher.Dispose();
 				watcher = null;
 			}
+			scheduleTimer.Stop();
 		}
 	}
 }
