@@ -31,6 +31,12 @@ namespace Tests
                 AutoRecordingStorageProcessor.CheckforStorageCleanup();
             }
             Assert.Equal(new[] { "a.mp4", "d.mp4" }, FileNames(folder));
+
+            folder = Recordings(true, 1, "a.mp4", "b.mp4");
+            Directory.CreateDirectory(Path.Combine(folder, "old"));
+            File.WriteAllBytes(Path.Combine(folder, "old", "e.mp4"), new byte[400 * 1000]);
+            AutoRecordingStorageProcessor.CheckforStorageCleanup();
+            Assert.Equal(new[] { "b.mp4" }, FileNames(folder));
         }
 
         [Fact]

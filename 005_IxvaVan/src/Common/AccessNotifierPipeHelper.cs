@@ -53,23 +53,24 @@ namespace IxvaVan.Common
                         LogWriter.Info($"Connected to pipe: { NotificationpipeName }");
 
                          
+                        // Each message is one line
+                        var reader = new StreamReader(pipeClient, Encoding.UTF8);
+
                         // Continuously read from the server as long as it's connected
                         while (pipeClient.IsConnected)
                         {
                             try
                             {
                                 // Read data from the server
-                                byte[] buffer = new byte[256];
-                                int bytesRead = pipeClient.Read(buffer, 0, buffer.Length);
+                                string receivedMessage = reader.ReadLine();
 
-                                if (bytesRead == 0)
+                                if (receivedMessage == null)
                                 {
                                     LogWriter.Warning($"Server disconnected: { NotificationpipeName }");
                                     break;
                                 }
 
                                 // Process the received data
-                                string receivedMessage = Encoding.UTF8.GetString(buffer, 0, bytesRead);
                                 ReadAccessPipe(receivedMessage);
                                 LogWriter.Info($"Received data: { receivedMessage }");
                             }
@@ -211,7 +212,12 @@ namespace IxvaVan.Common
         {
             try
             {
-                if (processId != 0)
+                if (processId == -1)
+                {
+                    // -1 marks the toast popup opened in this process.
+                    Application.Current.Dispatcher.BeginInvoke(new Action(() => toastPopup?.Close()));
+                }
+                else if (processId != 0)
                 {
                     Process p = Process.GetProcessById(processId);
                     if (!p.CloseMainWindow())

@@ -71,7 +71,7 @@ namespace IxvaVan.Common
             DirectoryInfo[] subDirectories = dInfo.GetDirectories();
             foreach (DirectoryInfo subDirectoryInfo in subDirectories)
             {
-                totalSize += getTotalFileSize(subDirectoryInfo);
+                totalSize += getTotalFileSize(subDirectoryInfo) * 1000000;
             }
             return ((double)totalSize) / 1000000;
         }

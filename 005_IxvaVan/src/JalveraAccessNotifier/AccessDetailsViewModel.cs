@@ -392,25 +392,24 @@ namespace IxvaVan.JalveraAccessNotifier
                         pipeClientStream.Connect(5000); // 5 seconds timeout
                         LogWriter.Info("Connected to pipe: " + NotificationpipeName);
 
+                        // Messages are lines, as WriteAccesspipe writes them.
+                        StreamReader reader = new StreamReader(pipeClientStream, Encoding.UTF8);
+
                         // Keep the pipe connection open
                         while (pipeClientStream.IsConnected)
                         {
                             try
                             {
-                                // Read from the pipe to detect server disconnection
-                                byte[] buffer = new byte[256];
-                                // Each read of up to 256 bytes is passed on whole as one message.
-                                int bytesRead = pipeClientStream.Read(buffer, 0, buffer.Length);
+                                // Read one message; null means the server disconnected.
+                                string data = reader.ReadLine();
 
-                                if (bytesRead == 0)
+                                if (data == null)
                                 {
                                     // Server disconnected
                                     LogWriter.Warning("Server disconnected: " + NotificationpipeName);
                                     break;
                                 }
 
-                                // Convert bytes to string and process
-                                string data = Encoding.UTF8.GetString(buffer, 0, bytesRead);
                                 ReadAccesspipe(data);
 
                                 LogWriter.Info("Received data: " + data);
@@ -532,7 +531,7 @@ namespace IxvaVan.JalveraAccessNotifier
 
         /// <summary>
         /// The parameter carries the whole outgoing line, not just an id. A CloseAllSessions
-        /// request exits even when the pipe is down. All errors are swallowed.
+        /// request exits even when the pipe is down or the write fails. Write errors are swallowed.
         /// </summary>
         public void WriteAccesspipe(string machineId, int closeType)
         {
@@ -546,13 +545,13 @@ namespace IxvaVan.JalveraAccessNotifier
                     writer.WriteLine(machineId);
                     writer.Flush();
                 }
-                if (closeType == (int)AccessDetailsCommands.CloseAllSessions)
-                {
-                    ExitApp();
-                }
             }
             catch
             {
+            }
+            if (closeType == (int)AccessDetailsCommands.CloseAllSessions)
+            {
+                ExitApp();
             }
         }
 
@@ -697,6 +696,7 @@ namespace IxvaVan.JalveraAccessNotifier
         public void Dispose()
         {
             RegisterEvents(false);
+            ResourceLoader.Instance.ResourceLoadNotify -= OnResourceLoadNotified;
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
