@@ -204,9 +204,6 @@ namespace CalvaBex.Common
         [DllImport("advapi32.dll", EntryPoint = "LogonUser", CharSet = CharSet.Unicode, SetLastError = true)]
         internal static extern bool LogonUser(String username, string domain, String password, int logonType, int logonProvider,ref IntPtr token);
 
-        [DllImport("kernel32.dll", SetLastError = true)]
-        internal static extern bool CloseHandle(IntPtr handle);
-
         const int LOGON32_LOGON_NETWORK = 3;
         const int LOGON32_PROVIDER_DEFAULT = 0;
 
@@ -220,7 +217,7 @@ namespace CalvaBex.Common
             bool returnValue = LogonUser(userName,String.Empty,password, LOGON32_LOGON_NETWORK, LOGON32_PROVIDER_DEFAULT, ref tokenHandle);
             if (returnValue)
             {
-                CloseHandle(tokenHandle);
+                ProcessAsUser.CloseHandle(tokenHandle);
             }
 
             return returnValue;            
