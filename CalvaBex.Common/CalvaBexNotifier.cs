@@ -66,11 +66,11 @@ namespace CalvaBex.Common
                     EventWaitHandleAccessRule rule = new EventWaitHandleAccessRule(loggedInUserName, EventWaitHandleRights.Modify | EventWaitHandleRights.ReadPermissions | EventWaitHandleRights.Synchronize, System.Security.AccessControl.AccessControlType.Allow);                    
                     security.AddAccessRule(rule);                
 
-                    bool notCreated;
+                    bool createdNew;
 
                     // ManualReset means the event stays signaled until Reset is called, so the
                     // listening thread has to reset it itself.
-                    ewhRegistrationStatusUpdate = new EventWaitHandle(false, EventResetMode.ManualReset, RegistrationStatusUpdateEvent, out notCreated, security);
+                    ewhRegistrationStatusUpdate = new EventWaitHandle(false, EventResetMode.ManualReset, RegistrationStatusUpdateEvent, out createdNew, security);
                     LogWriter.Info("Create RegistrationStatusUpdateEvent success!!");
                 }
             }

@@ -18,10 +18,10 @@ namespace CalvaBex.Common
             {
                 string appCommand = param.GetAppChatCommandSever();
                 string jalveraAppFullPath = Path.Combine(this.GetJalveraAppToolsDir(), JALVERAChatAppName) + " " + appCommand;
-                int sessionId = 0;
-                ProcessAsUser.Launch(jalveraAppFullPath, out sessionId, 5, false);
+                int processId = 0;
+                ProcessAsUser.Launch(jalveraAppFullPath, out processId, 5, false);
                 // The out value from Launch is recorded under ReferenceID.
-                this.AddtoActiveProcessList(param.ReferenceID, sessionId);
+                this.AddtoActiveProcessList(param.ReferenceID, processId);
                 LogWriter.Debug("Chat Server started with  ReferenceID : " + param.ReferenceID);
             }
             catch (Exception e)

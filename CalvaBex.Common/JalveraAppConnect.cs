@@ -176,8 +176,8 @@ namespace CalvaBex.Common
         /// </summary>
         public string GetJalveraCodecLogFolderPath()
         {
-            DateTime now = this.StartTime.Date;
-            string accessFolder = now.Day.ToString("D2") + "-" + now.Month.ToString("D2") + "-" + now.Year.ToString("D4");
+            DateTime startDate = this.StartTime.Date;
+            string accessFolder = startDate.Day.ToString("D2") + "-" + startDate.Month.ToString("D2") + "-" + startDate.Year.ToString("D4");
             return Path.Combine(LogWriter.GetLogFolderPath(), accessFolder, this.StartParam.MachineId.ToString());            
         }
 
@@ -408,12 +408,12 @@ namespace CalvaBex.Common
                         processItem.EndTime = DateTime.Now;
                         lock (this)
                         {
-                            int exitCode2 = 0;
+                            int exitCodeFromFile = 0;
                             // An exit code written to the exit file overrides the process exit
                             // code when it parses.
-                            if (processItem.GetExitCodeFromJalveraCodecAndDeleteExitFile(out exitCode2))
+                            if (processItem.GetExitCodeFromJalveraCodecAndDeleteExitFile(out exitCodeFromFile))
                             {
-                                processItem.ExitCode = exitCode2;
+                                processItem.ExitCode = exitCodeFromFile;
                             }
                         }
                         

@@ -19,10 +19,10 @@ namespace CalvaBex.Common
             {
                 string appCommand = param.GetAppFTUCommandSever();
                 string jalveraAppFullPath = Path.Combine(this.GetJalveraAppToolsDir(), RPCFTUServerAppName) + " " + appCommand;
-                int sessionId = 0;
-                ProcessAsUser.Launch(jalveraAppFullPath, out sessionId, 0, false);
+                int processId = 0;
+                ProcessAsUser.Launch(jalveraAppFullPath, out processId, 0, false);
                 // The out value from Launch is what the base class records under ReferenceID.
-                this.AddtoActiveProcessList(param.ReferenceID, sessionId);
+                this.AddtoActiveProcessList(param.ReferenceID, processId);
                 LogWriter.Debug("FTU Server started with ReferenceID : " + param.ReferenceID);
             }
             catch (Exception e)

@@ -359,7 +359,7 @@ namespace CalvaBex.Common
 		{
 			lock (dataAccessLock)
 			{
-				initialiizeAccounts();
+				initializeAccounts();
 				if (!viewerSettings.Accounts.Any(x => x == emailAddress))
 				{
 					viewerSettings.Accounts.Add(emailAddress);
@@ -370,11 +370,11 @@ namespace CalvaBex.Common
 
 		public List<string> GetAccounts()
 		{
-			initialiizeAccounts();
+			initializeAccounts();
 			return viewerSettings.Accounts;
 		}
 
-		private void initialiizeAccounts()
+		private void initializeAccounts()
 		{
 			if(viewerSettings.Accounts == null)
 			{
@@ -389,7 +389,7 @@ namespace CalvaBex.Common
 		{
 			lock (dataAccessLock)
 			{
-				initialiizeGroup();
+				initializeGroup();
 				var exist = viewerSettings.Groups.Find(x => x.Id == id);
 				if (exist != null)
 				{
@@ -402,7 +402,7 @@ namespace CalvaBex.Common
 
 		public List<Group> GetGroups()
 		{
-			initialiizeGroup();
+			initializeGroup();
 			return viewerSettings.Groups;
 		}
 
@@ -415,7 +415,7 @@ namespace CalvaBex.Common
 			return SaveViewerSettings();
 		}
 
-		private void initialiizeGroup()
+		private void initializeGroup()
 		{
 			lock (dataAccessLock)
 			{

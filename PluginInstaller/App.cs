@@ -66,17 +66,17 @@ namespace PluginInstaller
         private bool StartProcess(string path)
         {
             LogWriter.Info($"Setup file launching started.");
-            ProcessStartInfo sPSI = new ProcessStartInfo();
-            sPSI.Arguments = "/S /D=" + Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            sPSI.CreateNoWindow = true;
-            sPSI.WindowStyle = ProcessWindowStyle.Hidden;
-            sPSI.FileName = path;
-            sPSI.RedirectStandardInput = true;
-            sPSI.RedirectStandardOutput = false;
-            sPSI.UseShellExecute = false;
+            ProcessStartInfo startInfo = new ProcessStartInfo();
+            startInfo.Arguments = "/S /D=" + Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            startInfo.CreateNoWindow = true;
+            startInfo.WindowStyle = ProcessWindowStyle.Hidden;
+            startInfo.FileName = path;
+            startInfo.RedirectStandardInput = true;
+            startInfo.RedirectStandardOutput = false;
+            startInfo.UseShellExecute = false;
             try
             {
-                Process proc = Process.Start(sPSI);
+                Process proc = Process.Start(startInfo);
                 proc.WaitForExit();
                 LogWriter.Info($"Setup file completed successfully.");
                 return true;

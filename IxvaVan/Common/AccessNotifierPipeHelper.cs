@@ -129,12 +129,12 @@ namespace IxvaVan.Common
                     isAccessPipeInitializing = true;
                     string version = recvMessage.Length > 1 ? recvMessage[1] : string.Empty;
                     string os = recvMessage.Length > 2 ? recvMessage[2] : string.Empty;
-                    string isWebLaucher = recvMessage.Length > 3 ? recvMessage[3] : string.Empty;
+                    string isWebLauncher = recvMessage.Length > 3 ? recvMessage[3] : string.Empty;
                     Pipe pipe = new Pipe()
                     {
                         RemoteVersion = version,
                         RemoteOS = os,
-                        IsWebLauncher = !string.IsNullOrEmpty(isWebLaucher) && Convert.ToBoolean(isWebLaucher)
+                        IsWebLauncher = !string.IsNullOrEmpty(isWebLauncher) && Convert.ToBoolean(isWebLauncher)
                     };
 
                     StartAndWritetoAccessPipe(pipe);

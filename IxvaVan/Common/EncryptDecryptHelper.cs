@@ -49,8 +49,8 @@ namespace IxvaVan.Common
                 tDel.Padding = PaddingMode.PKCS7;
 
                 ICryptoTransform cTransform = tDel.CreateDecryptor();
-                byte[] toEncryptArray = Convert.FromBase64String(cipherString);
-                byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+                byte[] toDecryptArray = Convert.FromBase64String(cipherString);
+                byte[] resultArray = cTransform.TransformFinalBlock(toDecryptArray, 0, toDecryptArray.Length);
                 tDel.Clear();
 
                 result = Encoding.UTF8.GetString(resultArray);

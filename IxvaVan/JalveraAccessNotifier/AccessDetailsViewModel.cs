@@ -100,7 +100,7 @@ namespace IxvaVan.JalveraAccessNotifier
         private bool isWhiteboardClicked;
         private double _borderWidth;
         private Window toastWindow;
-        private ObservableCollection<AccessDetails> _accessmchinelist;
+        private ObservableCollection<AccessDetails> _accessMachineList;
         public DelegateCommand EndSessionCommand { get; set; }
         public DelegateCommand EndallSessionsCommand { get; set; }
         public DelegateCommand WhiteBoardCommand { get; set; }
@@ -138,8 +138,8 @@ namespace IxvaVan.JalveraAccessNotifier
         public AccessDetailsViewModel()
         {
             StartAccessDetailPipeClient("AcessDetailsNotificationPipe");
-            _accessmchinelist = new ObservableCollection<AccessDetails>();            
-            // Hooks CollectionChanged on _accessmchinelist, so it must run after the collection is
+            _accessMachineList = new ObservableCollection<AccessDetails>();            
+            // Hooks CollectionChanged on _accessMachineList, so it must run after the collection is
             // created.
             RegisterEvents(true);
             // Reloading resources re-applies the localized texts.
@@ -158,7 +158,7 @@ namespace IxvaVan.JalveraAccessNotifier
             toastWindow = childWindow;
         }
 
-        private void _accessmchinelist_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        private void _accessMachineList_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             // BorderWidth depends on the first entry, so any list change can alter it.
             OnPropertyChanged("BorderWidth");
@@ -183,11 +183,11 @@ namespace IxvaVan.JalveraAccessNotifier
         {
             set
             {
-                _accessmchinelist = value;
+                _accessMachineList = value;
             }
             get
             {
-                return _accessmchinelist;
+                return _accessMachineList;
             }
         }
 
@@ -240,8 +240,8 @@ namespace IxvaVan.JalveraAccessNotifier
             get
             {
                 // Hardcoding 270 to avoid date to trim
-                return _accessmchinelist.FirstOrDefault()?.EmailId != null &&
-                       _accessmchinelist.FirstOrDefault().EmailId != ""
+                return _accessMachineList.FirstOrDefault()?.EmailId != null &&
+                       _accessMachineList.FirstOrDefault().EmailId != ""
                     ? 270
                     : 0;
             }
@@ -259,7 +259,7 @@ namespace IxvaVan.JalveraAccessNotifier
                 WhiteBoardCommand = new DelegateCommand(x => { OnWhiteBoardClicked(x); });
                 ChatCommand = new DelegateCommand(x => { OnChatClicked(x); });
 
-                _accessmchinelist.CollectionChanged += _accessmchinelist_CollectionChanged;
+                _accessMachineList.CollectionChanged += _accessMachineList_CollectionChanged;
                 whiteboardUtil.WhiteboardClosed += OnWhiteboardClosed;
             }
             else
@@ -269,9 +269,9 @@ namespace IxvaVan.JalveraAccessNotifier
                 WhiteBoardCommand = null;
                 ChatCommand = null;
                 
-                if (_accessmchinelist != null)
+                if (_accessMachineList != null)
                 {
-                    _accessmchinelist.CollectionChanged -= _accessmchinelist_CollectionChanged;
+                    _accessMachineList.CollectionChanged -= _accessMachineList_CollectionChanged;
                 }
 
                 if (whiteboardUtil != null)
@@ -337,9 +337,9 @@ namespace IxvaVan.JalveraAccessNotifier
             string machineIds = "";
             int closeType = (int)AccessDetailsCommands.CloseAllSessions;
             var selectedDetail = (AccessDetails)x;
-            foreach (AccessDetails list in AccessMachineList)
+            foreach (AccessDetails detail in AccessMachineList)
             {
-                machineIds = machineIds + "|" + list.MachineId;
+                machineIds = machineIds + "|" + detail.MachineId;
             }
             string closemachineId = closeType.ToString() + machineIds;
             // Stops a whiteboard this view started before the app exits.
@@ -530,10 +530,10 @@ namespace IxvaVan.JalveraAccessNotifier
         }
 
         /// <summary>
-        /// The parameter carries the whole outgoing line, not just an id. A CloseAllSessions
-        /// request exits even when the pipe is down or the write fails. Write errors are swallowed.
+        /// A CloseAllSessions request exits even when the pipe is down or the write fails. Write
+        /// errors are swallowed.
         /// </summary>
-        public void WriteAccesspipe(string machineId, int closeType)
+        public void WriteAccesspipe(string message, int closeType)
         {
             try
             {
@@ -542,7 +542,7 @@ namespace IxvaVan.JalveraAccessNotifier
                     // The writer is not disposed, because disposing it would also close the shared
                     // pipe stream.
                     var writer = new StreamWriter(pipeClientStream);
-                    writer.WriteLine(machineId);
+                    writer.WriteLine(message);
                     writer.Flush();
                 }
             }
