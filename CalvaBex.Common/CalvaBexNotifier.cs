@@ -63,7 +63,7 @@ namespace CalvaBex.Common
                 if (!string.IsNullOrEmpty(loggedInUserName))
                 {
                     LogWriter.Debug("Logon user name: " + loggedInUserName);
-                    EventWaitHandleAccessRule rule = new EventWaitHandleAccessRule(loggedInUserName, EventWaitHandleRights.Modify | EventWaitHandleRights.ReadPermissions | EventWaitHandleRights.Synchronize, System.Security.AccessControl.AccessControlType.Allow);                    
+                    EventWaitHandleAccessRule rule = new EventWaitHandleAccessRule(loggedInUserName, EventWaitHandleRights.Modify | EventWaitHandleRights.ReadPermissions | EventWaitHandleRights.Synchronize, AccessControlType.Allow);                    
                     security.AddAccessRule(rule);                
 
                     bool createdNew;

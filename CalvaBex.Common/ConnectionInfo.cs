@@ -31,7 +31,7 @@ namespace CalvaBex.Common
 		{
 			var setting = new ConnectionSetting() { MachineId = machineId };
 			var json = JsonConvert.SerializeObject(this);
-			setting.Info = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(json));
+			setting.Info = Convert.ToBase64String(Encoding.UTF8.GetBytes(json));
 			return setting;
 		}
 

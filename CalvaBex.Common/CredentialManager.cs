@@ -72,8 +72,8 @@ namespace CalvaBex.Common
 				ivLenth = _iv.Length;
 			}
 
-			System.Array.Copy(_pwd, _key, len);
-			System.Array.Copy(_ivBytes, _iv, ivLenth);
+			Array.Copy(_pwd, _key, len);
+			Array.Copy(_ivBytes, _iv, ivLenth);
 
 			_rcipher.Key = _key;
 			_rcipher.IV = _iv;
@@ -111,7 +111,7 @@ namespace CalvaBex.Common
 		public string decode(string encodedSecret)
 		{
 			byte[] encodeTextAsBytes = Convert.FromBase64String(encodedSecret);
-			string initialText = System.Text.Encoding.Unicode.GetString(encodeTextAsBytes);
+			string initialText = Encoding.Unicode.GetString(encodeTextAsBytes);
 			return initialText;
 		}
 	}

@@ -47,7 +47,7 @@ namespace CalvaBex.Common
                 // Reset first so a missing or unreadable file leaves default settings rather than
                 // the previous values; the error is only logged.
                 settings = new Settings();
-                using (FileStream fs = new FileStream(settingsPath, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
+                using (FileStream fs = new FileStream(settingsPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 using (StreamReader sr = new StreamReader(fs))
                 {
                     JsonSerializer serializer = new JsonSerializer();

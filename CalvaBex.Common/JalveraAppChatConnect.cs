@@ -35,7 +35,7 @@ namespace CalvaBex.Common
         {
             try
             {
-                System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo();
+                ProcessStartInfo startInfo = new ProcessStartInfo();
                 startInfo.UseShellExecute = false;
                 startInfo.FileName = Path.Combine(this.GetJalveraAppToolsDir(), JALVERAChatAppName);
                 startInfo.Arguments = param.GetAppChatCommandClient();

@@ -91,7 +91,7 @@ namespace CalvaBex.Common
                 // --encryptKeySelectMode="".
                 if (EncryptKeySelectMode != null)
                 {
-                    commands.Append(" --encryptKeySelectMode=" + QuoteArg(EncryptKeySelectMode.ToString()));
+                    commands.Append(" --encryptKeySelectMode=" + QuoteArg(EncryptKeySelectMode));
                 }
 
             }
@@ -178,7 +178,7 @@ namespace CalvaBex.Common
         {
             DateTime startDate = this.StartTime.Date;
             string accessFolder = startDate.Day.ToString("D2") + "-" + startDate.Month.ToString("D2") + "-" + startDate.Year.ToString("D4");
-            return Path.Combine(LogWriter.GetLogFolderPath(), accessFolder, this.StartParam.MachineId.ToString());            
+            return Path.Combine(LogWriter.GetLogFolderPath(), accessFolder, this.StartParam.MachineId);            
         }
 
         /// <summary>
@@ -216,8 +216,8 @@ namespace CalvaBex.Common
     public class JalveraAppConnect
     {
         const string JALVERAAppName = "JALVERACodecEngine.exe"; //JALVERA codec engine
-        List<ProcessItem> activeProcessList = new System.Collections.Generic.List<ProcessItem>(); //all active process list
-        List<ProcessItem> allProcessList = new System.Collections.Generic.List<ProcessItem>(); //all active and session process list
+        List<ProcessItem> activeProcessList = new List<ProcessItem>(); //all active process list
+        List<ProcessItem> allProcessList = new List<ProcessItem>(); //all active and session process list
 
         public event Action<ProcessItem> OnProcessExit;
 
@@ -343,7 +343,7 @@ namespace CalvaBex.Common
             {
                 // Quotes are stripped and trailing backslashes trimmed so the quoted mode argument
                 // cannot be broken open.
-                string argument = "8BC40BCA-F03F-4608-A6C2-D054C84E958B \"" + restartMode.ToString().Replace("\"", string.Empty).TrimEnd('\\') + "\"";
+                string argument = "8BC40BCA-F03F-4608-A6C2-D054C84E958B \"" + restartMode.Replace("\"", string.Empty).TrimEnd('\\') + "\"";
                 string appCommand = SystemUtils.GetJalveraUtilityAppPath() + " " + argument;
 
                 // "1" sets safe boot before the restart. Any other value clears it, and a failure

@@ -77,15 +77,15 @@ namespace CalvaBex.Common
         {
             try
             {
-                if (!System.IO.Directory.Exists(appDataPath))
+                if (!Directory.Exists(appDataPath))
                 {
-                    System.IO.Directory.CreateDirectory(appDataPath);
+                    Directory.CreateDirectory(appDataPath);
                 }
 
                 string subPath = appDataPath + @"\Logs";
-                if (!System.IO.Directory.Exists(subPath))
+                if (!Directory.Exists(subPath))
                 {
-                    System.IO.Directory.CreateDirectory(subPath);
+                    Directory.CreateDirectory(subPath);
                 }
 
                 string logFilePath = subPath + @"\" + logFile;

@@ -250,9 +250,8 @@ namespace CalvaBex.Common
             try
             {
                 using (var searcher = new ManagementObjectSearcher(new SelectQuery("Select * from Win32_OperatingSystem")))
-                    foreach (var o in searcher.Get())
+                    foreach (ManagementObject os in searcher.Get())
                     {
-                        var os = (ManagementObject)o;
                         os.Get();
                         osVersion = os["Version"].ToString(); 
                         break; 

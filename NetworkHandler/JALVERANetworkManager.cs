@@ -26,7 +26,7 @@ namespace NetworkHandler
                 {
                     if (networkInterface.OperationalStatus.ToString() == "Up")
                     {
-                        networkInterfaceType = networkInterface.Name.ToString();
+                        networkInterfaceType = networkInterface.Name;
                         break;
                     }
                 }
@@ -59,8 +59,7 @@ namespace NetworkHandler
         {
             // True if any interface other than loopback or tunnel is up, regardless of the filter
             // above.
-            bool isNetworkAvailable = NetworkInterface.GetIsNetworkAvailable();
-            return isNetworkAvailable;
+            return NetworkInterface.GetIsNetworkAvailable();
         }
     }
 }

@@ -15,7 +15,7 @@ namespace ObriTo.Model
         {
             // Every instance asks the server to verify the passcode; callers need not set this
             // flag.
-            this.Verify2fa = 1;
+            this.Verify2fa = (int)Verify2FA.VERIFY;
         }
 
         [JsonProperty("app_password")]

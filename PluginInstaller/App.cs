@@ -23,25 +23,24 @@ namespace PluginInstaller
             {
                 string sDownloadURL = aArgs[0];
                 LogWriter.Info($"Received Commandline Argument: {sDownloadURL}");
-                string sDownloadPath = sDownloadURL;
-                if (string.IsNullOrWhiteSpace(sDownloadPath))
+                if (string.IsNullOrWhiteSpace(sDownloadURL))
                 {
                     LogWriter.Info($"Received Commandline Argument is empty.");
                     exit();
                 }
-                DownloadFilefromUrl(sDownloadPath);
+                DownloadFilefromUrl(sDownloadURL);
             }
         }
 
-        private void DownloadFilefromUrl(string downloadPath)
+        private void DownloadFilefromUrl(string downloadUrl)
         {
             try
             {
-                string sFileDownloadPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), Path.GetFileName(downloadPath));
+                string sFileDownloadPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), Path.GetFileName(downloadUrl));
                 LogWriter.Info($"File download started in to the path: {sFileDownloadPath}");
                 using (WebClient client = new WebClient())
                 {
-                    client.DownloadFile(downloadPath, sFileDownloadPath);
+                    client.DownloadFile(downloadUrl, sFileDownloadPath);
                 }
                 LogWriter.Info($"File download completed in to the path: {sFileDownloadPath}");
                 bool bInstalled = SignatureCheck.IsSignedBySamePublisher(sFileDownloadPath) && StartProcess(sFileDownloadPath);
@@ -50,7 +49,7 @@ namespace PluginInstaller
                     File.Delete(sFileDownloadPath);
                     LogWriter.Info($"Deleted the downloaded file.");
                 }
-                catch (System.Exception eaEx)
+                catch (Exception eaEx)
                 {
                     LogWriter.Error("Exception in file delete: " + eaEx.ToString());
                 }

@@ -27,7 +27,7 @@ namespace PluginInstaller
         {
             appDataPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\CalvaBex Performance Host";
             logFile = Assembly.GetEntryAssembly().GetName().Name + ".log";
-            maxFileSize = 2097152;
+            maxFileSize = 2 * 1024 * 1024;
             LogLevel = LOG_LEVEL.INFO;
             if (File.Exists(AppDomain.CurrentDomain.BaseDirectory + @"\Debug"))
             {

@@ -73,7 +73,7 @@ namespace IxvaVan.Common
             {
                 totalSize += getTotalFileSize(subDirectoryInfo) * 1000000;
             }
-            return ((double)totalSize) / 1000000;
+            return totalSize / 1000000;
         }
 
         private static void deleteFiles(string path, int maxSize)

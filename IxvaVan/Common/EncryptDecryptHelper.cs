@@ -13,8 +13,7 @@ namespace IxvaVan.Common
             string result = string.Empty;
             try
             {
-                string key = securityKey;
-                byte[] keyArray = UTF8Encoding.UTF8.GetBytes(key);
+                byte[] keyArray = UTF8Encoding.UTF8.GetBytes(securityKey);
 
                 TripleDESCryptoServiceProvider tDel = new TripleDESCryptoServiceProvider();
                 tDel.Key = keyArray;
@@ -40,8 +39,7 @@ namespace IxvaVan.Common
             string result = string.Empty;
             try
             {
-                string key = securityKey;
-                byte[] keyArray = UTF8Encoding.UTF8.GetBytes(key);
+                byte[] keyArray = UTF8Encoding.UTF8.GetBytes(securityKey);
 
                 TripleDESCryptoServiceProvider tDel = new TripleDESCryptoServiceProvider();
                 tDel.Key = keyArray;

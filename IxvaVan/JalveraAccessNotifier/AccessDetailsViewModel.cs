@@ -21,7 +21,6 @@ namespace IxvaVan.JalveraAccessNotifier
         private string machine_name;
         private string machine_id;
         private string email_id;
-        private string machinename_with_email;
         public string MachineName
         {
             set
@@ -98,7 +97,6 @@ namespace IxvaVan.JalveraAccessNotifier
         private Visibility showWhiteboard;
         private Visibility showSessionCount;
         private bool isWhiteboardClicked;
-        private double _borderWidth;
         private Window toastWindow;
         private ObservableCollection<AccessDetails> _accessMachineList;
         public DelegateCommand EndSessionCommand { get; set; }
@@ -125,7 +123,7 @@ namespace IxvaVan.JalveraAccessNotifier
         }
 
         /// <summary>
-        /// Incoming status codes; ReadAccesspipe compares the raw numbers, so keep them in step.
+        /// Incoming status codes, as ReadAccesspipe compares them.
         /// </summary>
         public enum AccessViewStatus : int
         {
@@ -336,7 +334,6 @@ namespace IxvaVan.JalveraAccessNotifier
             // this close type.
             string machineIds = "";
             int closeType = (int)AccessDetailsCommands.CloseAllSessions;
-            var selectedDetail = (AccessDetails)x;
             foreach (AccessDetails detail in AccessMachineList)
             {
                 machineIds = machineIds + "|" + detail.MachineId;
@@ -475,18 +472,18 @@ namespace IxvaVan.JalveraAccessNotifier
             // the collection is bound to the view.
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
-                if (Convert.ToInt32(status) == 1001)
+                if (Convert.ToInt32(status) == (int)AccessViewStatus.Add)
                 {
                     // A second Add for an existing MachineId is ignored.
                     if (!AccessMachineList.Any(x => x.MachineId == machineId))
                         AccessMachineList.Add(new AccessDetails { MachineName = machinename, MachineId = machineId, EmailId = emailId });
                     
                 }
-                else if (Convert.ToInt32(status) == 1002)
+                else if (Convert.ToInt32(status) == (int)AccessViewStatus.Remove)
                 {
                     RemoveDetail(machineId);
                 }
-                else if (Convert.ToInt32(status) == 1004)
+                else if (Convert.ToInt32(status) == (int)AccessViewStatus.WhiteboardClose)
                 {
                     IsWhiteboardClicked = false;
                 }
