@@ -24,7 +24,7 @@ namespace NetworkHandler
                 // unicast packet count; the first match in enumeration order wins.
                 if (networkInterface.SupportsMulticast && networkInterface.GetIPv4Statistics().UnicastPacketsReceived >= 1)
                 {
-                    if (networkInterface.OperationalStatus.ToString() == "Up")
+                    if (networkInterface.OperationalStatus == OperationalStatus.Up)
                     {
                         networkInterfaceType = networkInterface.Name;
                         break;
@@ -44,7 +44,7 @@ namespace NetworkHandler
                 if (networkInterface.SupportsMulticast && networkInterface.GetIPv4Statistics().UnicastPacketsReceived >= 1)
                 {
 
-                    if (networkInterface.OperationalStatus.ToString() == "Up")
+                    if (networkInterface.OperationalStatus == OperationalStatus.Up)
                     {
                         // Speed is in bits per second, so a 1 Gbps link returns 1000000000; zero
                         // means no interface qualified.
