@@ -37,6 +37,7 @@ namespace Tests
         [Fact]
         public void AFullLogFileIsStartedAgain()
         {
+            LogWriter.Error("before the cap");
             File.WriteAllText(LogFile, new string('x', 2 * 1024 * 1024));
             LogWriter.Error("after the cap");
             Assert.True(new FileInfo(LogFile).Length < 1024);
@@ -45,6 +46,7 @@ namespace Tests
         [Fact]
         public void CodecLogCleanupRemovesDatedFoldersAndCanKeepToday()
         {
+            LogWriter.Error("before the cleanup");
             string logs = LogWriter.GetLogFolderPath();
             string today = Path.Combine(logs, DateTime.Today.ToString("dd-MM-yyyy"), "PC1");
             string old = Path.Combine(logs, "01-02-2020", "PC1");
